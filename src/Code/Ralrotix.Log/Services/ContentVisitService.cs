@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using Ralrotix.Log.Repositories;
+using Ralrotix.Log.Entities;
+using Ralrotix.Utility.Text;
+
+namespace Ralrotix.Log.Services
+{
+    public class ContentVisitService
+    {
+        /// <summary>
+        /// 仓储层
+        /// </summary>
+        private readonly ContentVisitRepository _repository = new ContentVisitRepository();
+
+        #region 日志基本操作
+        /// <summary>
+        /// 日志是否存在
+        /// </summary>
+        /// <param name="ContentVisitID">日志编号</param>
+        /// <returns>真或假</returns>
+        public bool Exists(Int32 ContentVisitID)
+        {
+            return _repository.Exists(ContentVisitID);
+        }
+        /// <summary>
+        /// 日志添加一条数据
+        /// </summary>
+        /// <param name="entity">日志明细对象</param>
+        /// <returns>新增成绩标识</returns>
+        public Int32 Insert(ContentVisitEntity entity)
+        {
+            return _repository.Insert(entity);
+        }
+        /// <summary>
+        /// 日志删除一条数据
+        /// </summary>
+        /// <param name="ContentVisitID">日志编号</param>
+        /// <returns>真或假</returns>
+        public bool Delete(params Int32[] ContentVisitID)
+        {
+            return _repository.Delete(ContentVisitID);
+        }
+        /// <summary>
+        /// 日志修改一条数据
+        /// </summary>
+        /// <param name="entity">日志明细对象</param>        
+        /// <returns>真或假</returns>
+        public bool Update(ContentVisitEntity entity)
+        {
+            return _repository.Update(entity);
+        }
+        /// <summary>
+        /// 日志获得一个对象实体
+        /// </summary>
+        /// <param name="ContentVisitID">日志编号</param>
+        public ContentVisitEntity GetEntity(Int32 ContentVisitID)
+        {
+            return _repository.GetEntity(ContentVisitID);
+        }
+
+        #endregion 日志基本操作
+
+        #region 日志集合
+        /// <summary>
+        /// 日志记录行数
+        /// </summary>
+        public int GetListCount()
+        {
+            return this.GetListCount(String.Empty);
+        }
+        /// <summary>
+        /// 日志记录行数
+        /// </summary>
+        /// <param name="strWhere">查询条件</param>
+        public int GetListCount(String strWhere)
+        {
+            try
+            {
+                SecUtility.CheckParameter(ref strWhere, false, false, false, true, 255, "strWhere");
+            }
+            catch
+            {
+                return 0;
+            }
+            return _repository.GetListCount(strWhere);
+        }
+        /// <summary>
+        /// 日志获得记录集
+        /// </summary>
+        /// <returns></returns>
+        public IList<ContentVisitEntity> GetList()
+        {
+            return GetList(String.Empty);
+        }
+        /// <summary>
+        /// 日志获得记录集
+        /// </summary>
+        /// <param name="strWhere">查询条件</param>
+        /// <returns></returns>
+        public IList<ContentVisitEntity> GetList(String strWhere)
+        {
+            return _repository.GetList(strWhere);
+        }
+
+
+        /// <summary>
+        /// 获得记录集
+        /// </summary>
+        /// <param name="Top">数据行数</param>
+        /// <param name="strWhere">查询条件</param>
+        /// <param name="filedOrder">排序字段</param>
+        /// <returns></returns>
+        public IList<ContentVisitEntity> GetList(int Top, string strWhere, string filedOrder)
+        {
+            return _repository.GetList(Top, strWhere, filedOrder);
+        }
+        /// <summary>
+        /// 分页获取记录集
+        /// </summary>
+        /// <param name="filedOrder">排序字段,如: id ASC</param>
+        /// <param name="PageIndex">页码</param>
+        /// <param name="PageSize">页大小</param>
+        public IList<ContentVisitEntity> GetList(String filedOrder, Int32 PageIndex, Int32 PageSize)
+        {
+            return GetList(String.Empty, filedOrder, PageIndex, PageSize);
+        }
+        /// <summary>
+        /// 分页获取记录集
+        /// </summary>
+        /// <param name="strWhere">查询条件</param>
+        /// <param name="filedOrder">排序字段,如: id ASC</param>
+        /// <param name="PageIndex">页码</param>
+        /// <param name="PageSize">页大小</param>
+        /// <returns></returns>
+        public IList<ContentVisitEntity> GetList(String strWhere, String filedOrder, Int32 PageIndex, Int32 PageSize)
+        {
+            try
+            {
+                SecUtility.CheckParameter(ref strWhere, false, false, false, true, 255, "strWhere");
+                SecUtility.CheckParameter(ref filedOrder, false, false, false, false, 255, "filedOrder");
+            }
+            catch
+            {
+                return new List<ContentVisitEntity>();
+            }
+            return _repository.GetList(strWhere, filedOrder, PageIndex, PageSize);
+        }
+        #endregion
+    }
+}
