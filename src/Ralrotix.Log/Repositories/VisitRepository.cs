@@ -6,7 +6,7 @@ using System.Data.SqlClient;
 using MySql.Data.MySqlClient;
 using Ralrotix.Utility;
 using Ralrotix.Log.Entities;
-using Ralrotix.Utility.ContentEnum;
+using static Ralrotix.Utility.ContentEnum;
 
 namespace Ralrotix.Log.Repositories
 {

@@ -26,6 +26,22 @@ namespace Ralrotix.Log.Repositories
         }
 
         /// <summary>
+        /// 是否存在各列都等于同名参数的记录
+        /// </summary>
+        /// <param name="parameters">以列名命名的参数，如 ?OperationContent</param>
+        /// <returns></returns>
+        internal bool Exists(MySqlParameter[] parameters)
+        {
+            StringBuilder strSql = new StringBuilder();
+            strSql.Append("SELECT COUNT(1) FROM log_admins WHERE 1 = 1");
+            foreach (MySqlParameter parameter in parameters)
+            {
+                strSql.AppendFormat(" AND {0} = {1}", parameter.ParameterName.TrimStart('?'), parameter.ParameterName);
+            }
+            return int.Parse(MySQLPlus.ExecuteScalar(strSql, parameters).ToString()) > 0;
+        }
+
+        /// <summary>
         /// 增加一条数据
         /// </summary>
         internal int Insert(AdminEntity entity)
@@ -132,7 +148,7 @@ namespace Ralrotix.Log.Repositories
                     entity = new AdminEntity();
                     entity.AdminID = dr.IsDBNull(0) ? 0 : dr.GetInt32(0);
                     entity.UserID = dr.IsDBNull(1) ? 0 : dr.GetInt32(1);
-                    entity.AdminType = (Utility.ContentEnum.ContentTypeEnum)(dr.IsDBNull(2) ? 0 : dr.GetInt32(2));
+                    entity.AdminType = (ContentEnum.ContentTypeEnum)(dr.IsDBNull(2) ? 0 : dr.GetInt32(2));
                     entity.OperationContent = dr.IsDBNull(3) ? string.Empty : dr.GetString(3);
                     entity.CreatedTime = dr.IsDBNull(4) ? DateTime.Now : dr.GetDateTime(4);
 
@@ -180,7 +196,7 @@ namespace Ralrotix.Log.Repositories
                     AdminEntity entity = new AdminEntity();
                     entity.AdminID = dr.IsDBNull(0) ? 0 : dr.GetInt32(0);
                     entity.UserID = dr.IsDBNull(1) ? 0 : dr.GetInt32(1);
-                    entity.AdminType = (Utility.ContentEnum.ContentTypeEnum)(dr.IsDBNull(2) ? 0 : dr.GetInt32(2));
+                    entity.AdminType = (ContentEnum.ContentTypeEnum)(dr.IsDBNull(2) ? 0 : dr.GetInt32(2));
                     entity.OperationContent = dr.IsDBNull(3) ? string.Empty : dr.GetString(3);
                     entity.CreatedTime = dr.IsDBNull(4) ? DateTime.Now : dr.GetDateTime(4);
 
@@ -224,7 +240,7 @@ namespace Ralrotix.Log.Repositories
                     AdminEntity entity = new AdminEntity();
                     entity.AdminID = dr.IsDBNull(0) ? 0 : dr.GetInt32(0);
                     entity.UserID = dr.IsDBNull(1) ? 0 : dr.GetInt32(1);
-                    entity.AdminType = (Utility.ContentEnum.ContentTypeEnum)(dr.IsDBNull(2) ? 0 : dr.GetInt32(2));
+                    entity.AdminType = (ContentEnum.ContentTypeEnum)(dr.IsDBNull(2) ? 0 : dr.GetInt32(2));
                     entity.OperationContent = dr.IsDBNull(3) ? string.Empty : dr.GetString(3);
                     entity.CreatedTime = dr.IsDBNull(4) ? DateTime.Now : dr.GetDateTime(4);
 
@@ -270,7 +286,7 @@ namespace Ralrotix.Log.Repositories
                     AdminEntity entity = new AdminEntity();
                     entity.AdminID = dr.IsDBNull(0) ? 0 : dr.GetInt32(0);
                     entity.UserID = dr.IsDBNull(1) ? 0 : dr.GetInt32(1);
-                    entity.AdminType = (Utility.ContentEnum.ContentTypeEnum)(dr.IsDBNull(2) ? 0 : dr.GetInt32(2));
+                    entity.AdminType = (ContentEnum.ContentTypeEnum)(dr.IsDBNull(2) ? 0 : dr.GetInt32(2));
                     entity.OperationContent = dr.IsDBNull(3) ? string.Empty : dr.GetString(3);
                     entity.CreatedTime = dr.IsDBNull(4) ? DateTime.Now : dr.GetDateTime(4);
 

@@ -222,7 +222,7 @@ namespace Ralrotix.Log.Repositories
             {
                 strSql.Append(" WHERE " + strWhere);
             }
-            strSql.Append(" ORDER BY VisitTime DESC");
+            strSql.Append(" ORDER BY ViewID DESC");
             List<ViewEntity> list = new List<ViewEntity>();
             using (MySqlDataReader dr = MySQLPlus.ExecuteReader(strSql))
             {
@@ -267,7 +267,7 @@ namespace Ralrotix.Log.Repositories
             }
             else
             {
-                strSql.Append(" ORDER BY VisitTime DESC");
+                strSql.Append(" ORDER BY ViewID DESC");
             }
             if (Top > 0)
             {
@@ -315,7 +315,7 @@ namespace Ralrotix.Log.Repositories
             }
             else
             {
-                strSql.Append(" ORDER BY VisitTime DESC");
+                strSql.Append(" ORDER BY ViewID DESC");
             }
             if (PageIndex != 0 && PageSize != 0)
             {

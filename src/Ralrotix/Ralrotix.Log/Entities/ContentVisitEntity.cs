@@ -34,7 +34,7 @@ namespace Ralrotix.Log.Entities
         /// <summary>
         /// 内容类型
         /// </summary>
-        public Utility.ContentEnum.ContentTypeEnum ContentType { get; set; }
+        public Ralrotix.Utility.ContentEnum.ContentTypeEnum ContentType { get; set; }
 
         private Int32 _VisitUserID;
         /// <summary>
