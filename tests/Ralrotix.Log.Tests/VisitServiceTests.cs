@@ -39,10 +39,10 @@ namespace Ralrotix.Log.Tests
             VisitEntity entity = visits.GetEntity(first);
             Assert.Equal(new object[] { DateTime.Parse("2026-03-02 09:10"), DateTime.Parse("2026-03-02 09:15"), "192.0.2.10", "https://search.example/", "/Article/Show/5", 3 },
                 new object[] { entity.VisitTime, entity.LeaveTime, entity.FromIP, entity.FromPage, entity.VisitPage, entity.UserID });
-            entity = visits.GetEntity(second);
             entity.VisitPage = "/Home";
             Assert.True(visits.Update(entity));
-            Assert.Equal("/Home", visits.GetEntity(second).VisitPage);
+            entity = visits.GetEntity(first);
+            Assert.Equal(new object[] { "/Home", Article }, new object[] { entity.VisitPage, entity.ContentType });
 
             Assert.Equal(2, visits.GetListCount());
             Assert.Equal(new[] { second, first }, visits.GetList().Select(v => v.VisitID));

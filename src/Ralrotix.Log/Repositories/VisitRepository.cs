@@ -118,7 +118,7 @@ namespace Ralrotix.Log.Repositories
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append(" SELECT");
-            strSql.Append("     VisitID, VisitTime, LeaveTime, FromIP, FromPage, VisitPage, UserID");
+            strSql.Append("     VisitID, VisitTime, LeaveTime, FromIP, FromPage, VisitPage, UserID, ContentType");
             strSql.Append(" FROM log_visit ");
             strSql.Append(" WHERE VisitID = ?VisitID");
 
@@ -138,7 +138,8 @@ namespace Ralrotix.Log.Repositories
                         FromIP = dataReader.IsDBNull(3) ? string.Empty : dataReader.GetString(3),
                         FromPage = dataReader.IsDBNull(4) ? string.Empty : dataReader.GetString(4),
                         VisitPage = dataReader.IsDBNull(5) ? string.Empty : dataReader.GetString(5),
-                        UserID = dataReader.IsDBNull(6) ? 0 : dataReader.GetInt32(6)
+                        UserID = dataReader.IsDBNull(6) ? 0 : dataReader.GetInt32(6),
+                        ContentType = (ContentTypeEnum)(dataReader.IsDBNull(7) ? 0 : dataReader.GetInt32(7))
                     };
                 }
             }
