@@ -77,11 +77,20 @@ namespace Ralrotix.Log.Tests
                 Assert.Empty(contentVisits.GetList(where, "", 1, 10));
                 Assert.Equal(0, admins.GetListCount(where));
                 Assert.Empty(admins.GetList(where, "", 1, 10));
+                Assert.Empty(views.GetList(where));
+                Assert.Empty(views.GetList(1, where, ""));
+                Assert.Empty(contentVisits.GetList(where));
+                Assert.Empty(contentVisits.GetList(1, where, ""));
+                Assert.Empty(admins.GetList(where));
+                Assert.Empty(admins.GetList(1, where, ""));
             }
             string longOrder = string.Join(", ", Enumerable.Repeat("ContentID", 30));
             Assert.Empty(views.GetList("", longOrder, 1, 10));
             Assert.Empty(contentVisits.GetList("", longOrder, 1, 10));
             Assert.Empty(admins.GetList("", longOrder, 1, 10));
+            Assert.Empty(views.GetList(1, "", longOrder));
+            Assert.Empty(contentVisits.GetList(1, "", longOrder));
+            Assert.Empty(admins.GetList(1, "", longOrder));
 
             Assert.Equal(1, views.GetListCount("  ContentID = 5  "));
             Assert.Single(views.GetList("", "ContentID, View", 1, 10));

@@ -73,7 +73,7 @@ namespace Ralrotix.Log.Tests
             Assert.Equal(2, visits.GetIPListCount());
             Assert.Equal(4, visits.GetListCount(march));
             Assert.Equal(1, visits.GetIPListCount(day + " AND HOUR(VisitTime) = 9"));
-            Assert.Equal(3, visits.GetDayListCount(day));
+            Assert.Equal(2, visits.GetDayListCount(march));
             Assert.Equal(new KeyValuePair<string, int>("2026-3-2", 3), visits.GetDayHigh(""));
             Assert.Equal(new KeyValuePair<string, int>("2026-3-2", 2), visits.GetDayIPHigh(""));
             Assert.Equal(new Dictionary<int, int> { { 9, 2 }, { 14, 1 } }, visits.GetDay(day));

@@ -187,20 +187,19 @@ namespace Ralrotix.Log.Repositories
         }
 
         /// <summary>
-        /// 有记录的访问条数
+        /// 有访问记录的天数
         /// </summary>
         internal int GetDayListCount(string strWhere)
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append(" SELECT");
-            strSql.Append("     Count(DATE_FORMAT(VisitTime,'%Y-%c-%e'))");
+            strSql.Append("     Count(DISTINCT DATE_FORMAT(VisitTime,'%Y-%c-%e'))");
             strSql.Append(" FROM");
             strSql.Append("     log_visit");
             if (!string.IsNullOrEmpty(strWhere))
             {
                 strSql.Append(" WHERE " + strWhere);
             }
-            strSql.Append(" GROUP BY DATE_FORMAT(VisitTime,'%Y-%c-%e')");
             object obj = MySQLPlus.ExecuteScalar(strSql);
             if (obj != null)
                 return int.Parse(obj.ToString());

@@ -91,6 +91,14 @@ namespace Ralrotix.Log.Services
         /// <returns></returns>
         public IList<AdminEntity> GetList(String strWhere)
         {
+            try
+            {
+                SecUtility.CheckParameter(ref strWhere, false, false, false, true, 255, "strWhere");
+            }
+            catch
+            {
+                return new List<AdminEntity>();
+            }
             return _repository.GetList(strWhere);
         }
 
@@ -104,6 +112,15 @@ namespace Ralrotix.Log.Services
         /// <returns></returns>
         public IList<AdminEntity> GetList(int Top, string strWhere, string filedOrder)
         {
+            try
+            {
+                SecUtility.CheckParameter(ref strWhere, false, false, false, true, 255, "strWhere");
+                SecUtility.CheckParameter(ref filedOrder, false, false, false, false, 255, "filedOrder");
+            }
+            catch
+            {
+                return new List<AdminEntity>();
+            }
             return _repository.GetList(Top, strWhere, filedOrder);
         }
         /// <summary>

@@ -100,6 +100,14 @@ namespace Ralrotix.Log.Services
         /// <returns></returns>
         public IList<ContentVisitEntity> GetList(String strWhere)
         {
+            try
+            {
+                SecUtility.CheckParameter(ref strWhere, false, false, false, true, 255, "strWhere");
+            }
+            catch
+            {
+                return new List<ContentVisitEntity>();
+            }
             return _repository.GetList(strWhere);
         }
 
@@ -113,6 +121,15 @@ namespace Ralrotix.Log.Services
         /// <returns></returns>
         public IList<ContentVisitEntity> GetList(int Top, string strWhere, string filedOrder)
         {
+            try
+            {
+                SecUtility.CheckParameter(ref strWhere, false, false, false, true, 255, "strWhere");
+                SecUtility.CheckParameter(ref filedOrder, false, false, false, false, 255, "filedOrder");
+            }
+            catch
+            {
+                return new List<ContentVisitEntity>();
+            }
             return _repository.GetList(Top, strWhere, filedOrder);
         }
         /// <summary>

@@ -43,7 +43,7 @@ namespace Ralrotix.Log.Repositories
             strSql1.Append(" WHERE IP = ?IP ");
             strSql1.Append(" );");
             MySqlParameter[] parameters ={
-					new MySqlParameter("?IP", MySqlDbType.VarChar,6),			
+					new MySqlParameter("?IP", MySqlDbType.VarChar,50),			
 					new MySqlParameter("?VisitTime", MySqlDbType.DateTime),			
 					new MySqlParameter("?IPInt", MySqlDbType.Int32,10),			
 					new MySqlParameter("?IPs", MySqlDbType.UByte),			

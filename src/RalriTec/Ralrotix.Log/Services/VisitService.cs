@@ -93,7 +93,7 @@ namespace Ralrotix.Log.Services
         }
 
         /// <summary>
-        /// 得到昨日访问数量
+        /// 得到有访问记录的天数
         /// </summary>
         /// <returns></returns>
         public int GetDayListCount()
@@ -102,7 +102,7 @@ namespace Ralrotix.Log.Services
         }
 
         /// <summary>
-        /// 得到昨日访问数量
+        /// 得到有访问记录的天数
         /// </summary>
         /// <returns></returns>
         public int GetDayListCount(string strWhere)

@@ -118,6 +118,14 @@ namespace Ralrotix.Log.Services
         /// <param name="strWhere">查询语句</param>
         public IList<ViewEntity> GetList(string strWhere)
         {
+            try
+            {
+                SecUtility.CheckParameter(ref strWhere, false, false, false, true, 255, "strWhere");
+            }
+            catch
+            {
+                return new List<ViewEntity>();
+            }
             return _repository.GetList(strWhere);
         }
 
@@ -132,6 +140,15 @@ namespace Ralrotix.Log.Services
         /// <param name="filedOrder">排序语句</param>
         public IList<ViewEntity> GetList(int Top, string strWhere, string filedOrder)
         {
+            try
+            {
+                SecUtility.CheckParameter(ref strWhere, false, false, false, true, 255, "strWhere");
+                SecUtility.CheckParameter(ref filedOrder, false, false, false, false, 255, "filedOrder");
+            }
+            catch
+            {
+                return new List<ViewEntity>();
+            }
             return _repository.GetList(Top, strWhere, filedOrder);
         }
         #endregion
