@@ -85,9 +85,9 @@ namespace Ralrotix.Log.Repositories
         /// <summary>
         /// 根据id得到实体
         /// </summary>
-        /// <param name="ContentVisitID"></param>
+        /// <param name="AdminID"></param>
         /// <returns></returns>
-        internal AdminEntity GetEntity(int ContentVisitID)
+        internal AdminEntity GetEntity(int AdminID)
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append(" SELECT AdminID, UserID, AdminType, OperationContent, CreatedTime");
@@ -95,7 +95,7 @@ namespace Ralrotix.Log.Repositories
             strSql.Append(" WHERE AdminID = ?AdminID");
             MySqlParameter[] parameters = { 
 				        new MySqlParameter("?AdminID",MySqlDbType.Int32)};
-            parameters[0].Value = ContentVisitID;
+            parameters[0].Value = AdminID;
             AdminEntity entity = null;
             using (MySqlDataReader dataReader = MySQLPlus.ExecuteReader(strSql, parameters))
             {

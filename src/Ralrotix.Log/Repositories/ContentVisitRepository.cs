@@ -95,9 +95,9 @@ namespace Ralrotix.Log.Repositories
         internal bool Delete(params int[] ContentVisitID)
         {
             StringBuilder in_where = new StringBuilder("(");
-            foreach (int ContentVisitIDlist in ContentVisitID)
+            foreach (int id in ContentVisitID)
             {
-                in_where.AppendFormat("{0},", ContentVisitIDlist.ToString());
+                in_where.AppendFormat("{0},", id.ToString());
             }
             if (in_where.Length > 1)
             {

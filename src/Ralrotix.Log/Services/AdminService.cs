@@ -26,11 +26,11 @@ namespace Ralrotix.Log.Services
         /// <summary>
         /// 日志删除一条数据
         /// </summary>
-        /// <param name="ContentVisitID">日志编号</param>
+        /// <param name="AdminID">日志编号</param>
         /// <returns>真或假</returns>
-        public bool Delete(params Int32[] ContentVisitID)
+        public bool Delete(params Int32[] AdminID)
         {
-            return _repository.Delete(ContentVisitID);
+            return _repository.Delete(AdminID);
         }
         /// <summary>
         /// 日志修改一条数据
@@ -44,10 +44,10 @@ namespace Ralrotix.Log.Services
         /// <summary>
         /// 日志获得一个对象实体
         /// </summary>
-        /// <param name="ContentVisitID">日志编号</param>
-        public AdminEntity GetEntity(Int32 ContentVisitID)
+        /// <param name="AdminID">日志编号</param>
+        public AdminEntity GetEntity(Int32 AdminID)
         {
-            return _repository.GetEntity(ContentVisitID);
+            return _repository.GetEntity(AdminID);
         }
 
         #endregion 基本操作

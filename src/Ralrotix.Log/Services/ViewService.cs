@@ -45,11 +45,11 @@ namespace Ralrotix.Log.Services
         /// <summary>
         /// 删除缓存实体
         /// </summary>
-        /// <param name="ViewTimeID">缓存实体标识</param>
+        /// <param name="ViewID">缓存实体标识</param>
         /// <returns></returns>
-        public bool Delete(params int[] ViewTimeID)
+        public bool Delete(params int[] ViewID)
         {
-            return _repository.Delete(ViewTimeID);
+            return _repository.Delete(ViewID);
         }
 
         /// <summary>
