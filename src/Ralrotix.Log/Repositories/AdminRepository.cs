@@ -271,12 +271,6 @@ namespace Ralrotix.Log.Repositories
             {
                 strSql.AppendFormat("   LIMIT {0},{1}", (PageIndex - 1) * PageSize, PageSize);
             }
-            MySqlParameter[] parameters ={
-					new MySqlParameter("?pagenum", MySqlDbType.Int32),			
-					new MySqlParameter("?pagesize", MySqlDbType.Int32),			
-        };
-            parameters[0].Value = PageIndex;
-            parameters[1].Value = PageSize;
             List<AdminEntity> list = new List<AdminEntity>();
             using (MySqlDataReader dr = MySQLPlus.ExecuteReader(strSql))
             {

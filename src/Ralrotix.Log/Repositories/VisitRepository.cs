@@ -678,11 +678,6 @@ namespace Ralrotix.Log.Repositories
                 strSql.AppendFormat("   LIMIT {0},{1}", (PageIndex - 1) * PageSize, PageSize);
             }
 
-            //定义参数
-            MySqlParameter[] parameters = {
-					new MySqlParameter("?pagenum", MySqlDbType.Int32){ Value = PageIndex},
-					new MySqlParameter("?pagesize", MySqlDbType.Int32){ Value = PageSize}};
-
             List<VisitEntity> list = new List<VisitEntity>();
             using (MySqlDataReader dataReader = MySQLPlus.ExecuteReader(strSql))
             {
