@@ -3,9 +3,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Web;
 using Discuz.Entity;
 
-//   |_Entities
-//     |_ContentVisitEntity.cs
-
 namespace Ralrotix.Log.Entities
 {
     /// <summary>

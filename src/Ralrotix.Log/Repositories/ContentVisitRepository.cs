@@ -10,9 +10,6 @@ using Ralrotix.Log.Entities;
 using Discuz.Entity;
 using MySql.Data.MySqlClient;
 
-//   |_Repositories
-//     |_ContentVisitRepository.cs
-
 namespace Ralrotix.Log.Repositories
 {
     /// <summary>

@@ -5,9 +5,6 @@ using Ralrotix.Utility.Text;
 using Ralrotix.Log.Entities;
 using Ralrotix.Log.Repositories;
 
-//   |_Services
-//     |_ViewService.cs
-
 namespace Ralrotix.Log.Services
 {
     /// <summary>

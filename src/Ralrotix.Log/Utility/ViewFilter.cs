@@ -125,7 +125,7 @@ namespace Ralrotix.Log.Utility
                 //如果用户登陆
                 if (UserHelper.isLogin)
                 {
-                    contentVisitEntity.VisitUserID = (int)UserHelper.user.Uid;
+                    contentVisitEntity.VisitUserID = UserHelper.user.Uid;
                     contentVisitEntity.VisitUserEmail = UserHelper.user.Email;
                     contentVisitEntity.VisitUserName = UserHelper.user.Username;
                 }
@@ -228,7 +228,7 @@ namespace Ralrotix.Log.Utility
                 //如果用户登陆
                 if (UserHelper.isLogin)
                 {
-                    contentVisitEntity.VisitUserID = (int)UserHelper.user.Uid;
+                    contentVisitEntity.VisitUserID = UserHelper.user.Uid;
                     contentVisitEntity.VisitUserEmail = UserHelper.user.Email;
                     contentVisitEntity.VisitUserName = UserHelper.user.Username;
                 }
