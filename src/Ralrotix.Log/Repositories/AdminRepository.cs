@@ -80,6 +80,10 @@ namespace Ralrotix.Log.Repositories
         /// </summary>
         internal bool Delete(params int[] AdminID)
         {
+            if (AdminID.Length == 0)
+            {
+                return false;
+            }
             StringBuilder IDs = new StringBuilder("(");
             foreach (int id in AdminID)
             {

@@ -44,6 +44,10 @@ namespace Ralrotix.Log.Repositories
         /// <returns></returns>
         internal bool Delete(params int[] AdminID)
         {
+            if (AdminID.Length == 0)
+            {
+                return false;
+            }
             StringBuilder sb = new StringBuilder("(");
             foreach (int v in AdminID)
             {

@@ -91,6 +91,10 @@ namespace Ralrotix.Log.Repositories
         /// <param name="ContentVisitID">内容访问编号</param>
         internal bool Delete(params int[] ContentVisitID)
         {
+            if (ContentVisitID.Length == 0)
+            {
+                return false;
+            }
             StringBuilder in_where = new StringBuilder("(");
             foreach (int id in ContentVisitID)
             {

@@ -50,7 +50,7 @@ namespace Ralrotix.Log.Repositories
             strSql.Append(" FROM log_views");
             strSql.Append(" WHERE ContentType = ?ContentType AND ContentID = ?ContentID");
             strSql.Append(" );");
-            strSql.Append(" SELECT LAST_INSERT_ID();");
+            strSql.Append(" SELECT IF(ROW_COUNT() > 0, LAST_INSERT_ID(), 0);");
             MySqlParameter[] parameters ={
                     new MySqlParameter("?ContentType", MySqlDbType.Int32),	
                     new MySqlParameter("?ContentID", MySqlDbType.Int32),
@@ -84,6 +84,10 @@ namespace Ralrotix.Log.Repositories
         /// </summary>
         internal bool Delete(params int[] ViewID)
         {
+            if (ViewID.Length == 0)
+            {
+                return false;
+            }
             StringBuilder IDs = new StringBuilder("(");
             foreach (int id in ViewID)
             {

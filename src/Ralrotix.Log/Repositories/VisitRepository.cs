@@ -66,6 +66,10 @@ namespace Ralrotix.Log.Repositories
         /// </summary>
         internal bool Delete(params int[] VisitID)
         {
+            if (VisitID.Length == 0)
+            {
+                return false;
+            }
             StringBuilder Ids = new StringBuilder("(");
             foreach (int id in VisitID)
             {
